@@ -501,7 +501,7 @@ namespace PLTMail
                     switch (chNode.Name)
                     {
                         case GlobalVar.AttachedFile:
-                            if ( ! File.Exists(chNode.InnerText) )
+                            if ( ! File.Exists(chNode.InnerText.Trim()) )
                             {
                                 if (showErrMsg == 1)
                                 {
@@ -510,8 +510,8 @@ namespace PLTMail
                             }
                             else
                             {
-                                // Existence is tested on the untrimmed text, but the trimmed path
-                                // is stored.
+                                // The path is trimmed, so a file on its own indented line is
+                                // found and stored.
                                 Attachment[i] = chNode.InnerText.Trim();
                             }
                             break;
