@@ -1,4 +1,5 @@
 // Stand-in for the MAPIEx library: a folder is a Folder element of the store file (NetMAPI.cs).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -62,8 +63,8 @@ namespace MAPIEx
             if (sortAttribute != null)
             {
                 items = ascending
-                    ? items.OrderBy(e => e.GetAttribute(sortAttribute), System.StringComparer.OrdinalIgnoreCase)
-                    : items.OrderByDescending(e => e.GetAttribute(sortAttribute), System.StringComparer.OrdinalIgnoreCase);
+                    ? items.OrderBy(e => e.GetAttribute(sortAttribute), StringComparer.OrdinalIgnoreCase)
+                    : items.OrderByDescending(e => e.GetAttribute(sortAttribute), StringComparer.OrdinalIgnoreCase);
             }
             return items.ElementAtOrDefault(nextItem++);
         }

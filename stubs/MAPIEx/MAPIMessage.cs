@@ -64,14 +64,9 @@ namespace MAPIEx
             if (sentItems == null)
                 return false;
 
-            StringBuilder profile = new StringBuilder();
-            if (Element.GetAttribute("SenderName") == "" && Element.GetAttribute("SenderEmail") == "")
-            {
-                Mapi.GetProfileName(profile);
-                string name = profile.ToString();
-                Mapi.GetProfileEmail(profile);
-                SetSender(name, profile.ToString());
-            }
+            XmlElement store = Element.OwnerDocument.DocumentElement;
+            if (!Element.HasAttribute("SenderName"))
+                SetSender(store.GetAttribute("ProfileName"), store.GetAttribute("ProfileEmail"));
             Element.SetAttribute("Received", DateTime.Now.ToString("s"));
             sentItems.Element.AppendChild(Element);
             return true;
