@@ -525,6 +525,9 @@ namespace PLTMail
                     // Stops the current section once all maxAttachment slots are used.
                     if (i >= Attachment.Length) break;
                 }
+
+                // Later sections are not read either once all slots are used.
+                if (i >= Attachment.Length) break;
             }
         }
     }

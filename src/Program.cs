@@ -194,6 +194,8 @@ namespace PLTMail
             // Prints only when Send reports success.
             if (message.Send())
                 Console.WriteLine("Sent Successfully");
+
+            message.Dispose();
         }
 
         public static void SendCIDTest(NetMAPI mapi)
@@ -224,6 +226,8 @@ namespace PLTMail
 
             if (message.Send())
                 Console.WriteLine("Sent Successfully");
+
+            message.Dispose();
         }
 
         /// <summary>

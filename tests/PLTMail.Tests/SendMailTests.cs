@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Xml;
 using Xunit;
 
 namespace PLTMail.Tests
@@ -94,6 +95,21 @@ namespace PLTMail.Tests
 
             Assert.Empty(server.Received);
             Assert.True(File.Exists(mail));
+        }
+
+        [Fact]
+        public void AttachmentsStopAtTheLimitAcrossSections()
+        {
+            string file = Path.Combine(dir, "file.txt");
+            File.WriteAllText(file, "one");
+            string section = "<Attachments>" + string.Concat(Enumerable.Repeat("<AttachedFile>" + file + "</AttachedFile>", 50)) + "</Attachments>";
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<Mail>" + section + section + section + "</Mail>");
+
+            Form1 form = new Form1();
+            form.ReadMailAttachments(doc);
+
+            Assert.All(form.Attachment, slot => Assert.Equal(file, slot));
         }
 
         [Fact]
