@@ -83,7 +83,7 @@ namespace PLTMail
 
             if (pStr != null)
             {
-                progType = Convert.ToInt32(pStr.ToString().Trim());
+                progType = Convert.ToInt32(pStr.Trim());
             }
             else
             {
@@ -104,7 +104,7 @@ namespace PLTMail
             pStr = CmdLine["showerrmsg"];
             if (pStr != null)
             {
-                showErrMsg = Convert.ToInt32(pStr.ToString().Trim());
+                showErrMsg = Convert.ToInt32(pStr.Trim());
             }
             else
             {
