@@ -24,7 +24,7 @@ namespace PLTMail
         /// Sends through MAPIEx. Term is called on every return after a successful Init, and Logout
         /// comes before Term.
         /// </summary>
-        public static void SendMaipMAPI()
+        public static void SendMailMAPI()
         {
 
             //

@@ -61,7 +61,7 @@ namespace PLTMail.Tests
         }
 
         /// <summary>
-        /// Runs routine between Login and Logout, as SendMaipMAPI does for SendTest.
+        /// Runs routine between Login and Logout, as SendMailMAPI does for SendTest.
         /// </summary>
         private static string Run(Action<NetMAPI> routine)
         {
@@ -84,9 +84,9 @@ namespace PLTMail.Tests
         }
 
         [Fact]
-        public void SendMaipMAPIPrintsTheProfileAndSendsToTwoRecipients()
+        public void SendMailMAPIPrintsTheProfileAndSendsToTwoRecipients()
         {
-            string output = Capture(Program.SendMaipMAPI);
+            string output = Capture(Program.SendMailMAPI);
 
             Assert.Equal("Profile Name: Test Profile\nProfile Email: me@mail.example\nSent Successfully\n", output);
             XmlElement sent = (XmlElement)Store().SelectSingleNode("Folder[@Name='Sent Items']/Message");
@@ -97,11 +97,11 @@ namespace PLTMail.Tests
         }
 
         [Fact]
-        public void SendMaipMAPIEndsAfterAFailedLogin()
+        public void SendMailMAPIEndsAfterAFailedLogin()
         {
             File.Delete(storePath);
 
-            Assert.Equal("", Capture(Program.SendMaipMAPI));
+            Assert.Equal("", Capture(Program.SendMailMAPI));
             Assert.False(File.Exists(storePath));
         }
 
